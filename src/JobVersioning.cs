@@ -61,6 +61,7 @@ namespace JobVersioning
             if (pwdEncStatus == "Y")
             {
                 metaPassWord = this.getTargetPassword();
+                this.metaOdbc = this.getMetaOdbc(metaOdbcDsn, metaUserName, metaPassWord);
             }
 
             this.CommonApplicationData = this.getSpecialFolder("CommonApplicationData");
