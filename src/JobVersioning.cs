@@ -625,11 +625,11 @@ namespace JobVersioning
 
         private void insertJobDepRows(string versionNo, string newJobName, string newJobKey)
         {
-            // Parent and child job names are copied exactly as stored in the version, not replaced
-            // by the new job name.
+            // The parent job names are copied as stored in the version; the new job takes the
+            // stored child's place.
             string textRow = "INSERT INTO ws_wrk_job_dependency (wjd_parent_job_name, wjd_child_job_name, wjd_first_check_lag, wjd_wait_interval, wjd_require_parent)\r\n" +
                 "                             SELECT wjd_parent_job_name\r\n" +
-                "                             , wjd_child_job_name\r\n" +
+                "                             , '" + this.quoteSql(newJobName) + "'\r\n" +
                 "                             , wjd_first_check_lag\r\n" +
                 "                             , wjd_wait_interval\r\n" +
                 "                             , wjd_require_parent\r\n" +
