@@ -51,4 +51,4 @@ VALUES (1, 101, 'load_customer', 'L', 1, 1, 'PROC', 10),
        (2, 202, 'fact_stock', 'F', 2, 4, 'PROC', 20),
        (3, 301, 'sales_report', 'R', 3, 9, 'PROC', 10);
 INSERT INTO ws_wrk_dependency VALUES (1, 1, 3), (1, 2, 3), (2, 4, 5);
-INSERT INTO ws_wrk_job_dependency VALUES ('Load_Sales', 'Daily_Reports', 0, 5, 'Y');
+INSERT INTO ws_wrk_job_dependency VALUES ('Load_Stock', 'Load_Sales', 0, 5, 'Y');
