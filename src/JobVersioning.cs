@@ -147,10 +147,10 @@ namespace JobVersioning
                 MessageBox.Show(statementName + ": " + ex.Message);
                 MessageBox.Show(Query);
                 MessageBox.Show("Click OK to exit");
-                // Application.Exit only posts the exit, so this method still returns null to its
-                // caller.
+                // Application.Exit only posts the exit, so this method still returns to its caller,
+                // with an empty table.
                 Application.Exit();
-                return null;
+                return new DataTable();
             }
         }
 

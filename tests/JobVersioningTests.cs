@@ -62,6 +62,16 @@ namespace JobVersioning.Tests
         }
 
         [Fact]
+        public void StartWithAnUnreachableRepositoryShowsTheErrorInsteadOfCrashing()
+        {
+            Timer closer = CloseMessageBoxes();
+            form = new JobVersioning("7", "NoSuchDsn", "", "");
+            closer.Dispose();
+
+            Assert.True(Directory.Exists(LogFolder));
+        }
+
+        [Fact]
         public void PasswordPromptGivesTheRepositoryConnectionItsPassword()
         {
             Values("UPDATE ws_meta_admin SET ma_val_2 = '1' WHERE ma_type = 'E'");
@@ -224,6 +234,13 @@ namespace JobVersioning.Tests
         // Clicks the button and closes each message box that it opens, as the user would.
         void ClickAndClose(string button)
         {
+            Timer closer = CloseMessageBoxes();
+            Find<Button>(button).PerformClick();
+            closer.Dispose();
+        }
+
+        static Timer CloseMessageBoxes()
+        {
             Timer closer = new Timer { Interval = 100 };
             closer.Tick += (sender, e) =>
             {
@@ -233,8 +250,7 @@ namespace JobVersioning.Tests
                 }
             };
             closer.Start();
-            Find<Button>(button).PerformClick();
-            closer.Dispose();
+            return closer;
         }
 
         static void AssertLogged(string message)
