@@ -176,7 +176,7 @@ namespace JobVersioning
                     conCommand.Connection.Close();
                 }
                 MessageBox.Show("Click OK to exit");
-                // The exit is only posted; the caller goes on after false is returned.
+                // The exit is only posted, so the caller stops on the false that is returned.
                 Application.Exit();
                 return false;
             }
@@ -374,7 +374,7 @@ namespace JobVersioning
             return resultVersionNo;
         }
 
-        private void versionObject(string versionNo, string jobName, string versionDatetime)
+        private bool versionObject(string versionNo, string jobName, string versionDatetime)
         {
             string textRow = "";
 
@@ -393,10 +393,10 @@ namespace JobVersioning
                 "                             FROM ws_wrk_job_ctrl\r\n" +
                 "                             WHERE wjc_name = '" + this.quoteSql(jobName) + "'\r\n                ";
 
-            this.runDmlSql(textRow, this.metaOdbc, "versionObject");
+            return this.runDmlSql(textRow, this.metaOdbc, "versionObject");
         }
 
-        private void versionJobRows(string versionNo, string jobName)
+        private bool versionJobRows(string versionNo, string jobName)
         {
             string textRow = "";
 
@@ -405,10 +405,10 @@ namespace JobVersioning
                 "                             , ws_wrk_job_ctrl.*\r\n" +
                 "                             FROM ws_wrk_job_ctrl\r\n" +
                 "                             WHERE wjc_name = '" + this.quoteSql(jobName) + "'\r\n                ";
-            this.runDmlSql(textRow, this.metaOdbc, "versionJobRows");
+            return this.runDmlSql(textRow, this.metaOdbc, "versionJobRows");
         }
 
-        private void versionTaskRows(string versionNo, string jobName)
+        private bool versionTaskRows(string versionNo, string jobName)
         {
             string textRow = "";
 
@@ -419,10 +419,10 @@ namespace JobVersioning
                 "                             JOIN ws_wrk_job_ctrl\r\n" +
                 "                             ON wjc_job_key = wtc_job_key\r\n" +
                 "                             WHERE wjc_name = '" + this.quoteSql(jobName) + "'\r\n                ";
-            this.runDmlSql(textRow, this.metaOdbc, "versionTaskRows");
+            return this.runDmlSql(textRow, this.metaOdbc, "versionTaskRows");
         }
 
-        private void versionDepRows(string versionNo, string jobName)
+        private bool versionDepRows(string versionNo, string jobName)
         {
             string textRow = "";
 
@@ -433,10 +433,10 @@ namespace JobVersioning
                 "                             JOIN ws_wrk_job_ctrl\r\n" +
                 "                             ON wjc_job_key = wdp_job_key\r\n" +
                 "                             WHERE wjc_name = '" + this.quoteSql(jobName) + "'\r\n                ";
-            this.runDmlSql(textRow, this.metaOdbc, "versionDepRows");
+            return this.runDmlSql(textRow, this.metaOdbc, "versionDepRows");
         }
         
-        private void versionJobDepRows(string versionNo, string jobName)
+        private bool versionJobDepRows(string versionNo, string jobName)
         {
             string textRow = "";
 
@@ -449,7 +449,7 @@ namespace JobVersioning
                 "                             JOIN ws_wrk_job_ctrl\r\n" +
                 "                             ON wjc_name = wjd_child_job_name\r\n" +
                 "                             WHERE wjc_name = '" + this.quoteSql(jobName) + "'\r\n                ";
-            this.runDmlSql(textRow, this.metaOdbc, "versionJobDepRows");
+            return this.runDmlSql(textRow, this.metaOdbc, "versionJobDepRows");
         }
 
         private string getNewJobKey()
@@ -480,7 +480,7 @@ namespace JobVersioning
             return jobKey;
         }
 
-        private void insertJobRow(string versionNo, string newJobName, string newJobKey)
+        private bool insertJobRow(string versionNo, string newJobName, string newJobKey)
         {
             // The new key fills both wjc_job_key and wjc_sequence, and the status is forced to
             // 'H'; every other column comes from the stored version. The filter uses only the
@@ -557,10 +557,10 @@ namespace JobVersioning
                 "                            , wjc_idle_thread_wait\r\n" +
                 "                             FROM wfs_wrk_job_ctrl_v\r\n" +
                 "                             WHERE wjc_version_no = '" + this.quoteSql(versionNo) + "'\r\n                ";
-            this.runDmlSql(textRow, this.metaOdbc, "insertJobRow");
+            return this.runDmlSql(textRow, this.metaOdbc, "insertJobRow");
         }
 
-        private void insertTaskRows(string versionNo, string newJobName, string newJobKey)
+        private bool insertTaskRows(string versionNo, string newJobName, string newJobKey)
         {
             // Each task gets the new job key in both wtc_job_key and wtc_sequence, and all tasks
             // stored under the version number are copied.
@@ -592,10 +592,10 @@ namespace JobVersioning
                 "                             , wtc_action_ind\r\n" +
                 "                             FROM wfs_wrk_task_ctrl_v\r\n" +
                 "                             WHERE wtc_version_no = '" + this.quoteSql(versionNo) + "'\r\n                ";
-            this.runDmlSql(textRow, this.metaOdbc, "insertTaskRows");
+            return this.runDmlSql(textRow, this.metaOdbc, "insertTaskRows");
         }
 
-        private void insertDepRows(string versionNo, string newJobName, string newJobKey)
+        private bool insertDepRows(string versionNo, string newJobName, string newJobKey)
         {
             // Versioned task keys belong to the source job, so each parent and child is mapped to
             // the new job's task by matching wtc_name and wtc_order. The new task rows must
@@ -620,10 +620,10 @@ namespace JobVersioning
                 "                             AND c1.wtc_name = c2.wtc_name\r\n" +
                 "                             AND c1.wtc_order = c2.wtc_order\r\n" +
                 "                             WHERE wdp_version_no = '" + this.quoteSql(versionNo) + "'\r\n                ";
-            this.runDmlSql(textRow, this.metaOdbc, "insertDepRows");
+            return this.runDmlSql(textRow, this.metaOdbc, "insertDepRows");
         }
 
-        private void insertJobDepRows(string versionNo, string newJobName, string newJobKey)
+        private bool insertJobDepRows(string versionNo, string newJobName, string newJobKey)
         {
             // The parent job names are copied as stored in the version; the new job takes the
             // stored child's place.
@@ -635,7 +635,7 @@ namespace JobVersioning
                 "                             , wjd_require_parent\r\n" +
                 "                             FROM wfs_wrk_job_dependency_v\r\n" +
                 "                             WHERE wjd_version_no = '" + this.quoteSql(versionNo) + "'\r\n                ";
-            this.runDmlSql(textRow, this.metaOdbc, "insertJobDepRows");
+            return this.runDmlSql(textRow, this.metaOdbc, "insertJobDepRows");
         }
 
         #endregion Metadata Queries
@@ -837,22 +837,22 @@ namespace JobVersioning
             this.versionDescription = newJobName.Text;
         }
 
-        private void versionJob(string versionDatetime, string jobName)
+        private bool versionJob(string versionDatetime, string jobName)
         {
             // Create a new version
             string versionNo = this.getVersionNo();
 
             // All five snapshots share one versionNo, and that number ties the rows together when
             // a job is recreated. Each statement commits on its own; there is no enclosing
-            // transaction.
-            this.versionObject(versionNo, jobName, versionDatetime);
-            this.versionJobRows(versionNo, jobName);
-            this.versionTaskRows(versionNo, jobName);
-            this.versionDepRows(versionNo, jobName);
-            this.versionJobDepRows(versionNo, jobName);
+            // transaction. A failed statement stops the ones after it.
+            return this.versionObject(versionNo, jobName, versionDatetime)
+                && this.versionJobRows(versionNo, jobName)
+                && this.versionTaskRows(versionNo, jobName)
+                && this.versionDepRows(versionNo, jobName)
+                && this.versionJobDepRows(versionNo, jobName);
         }
 
-        private void versionAllJobs(string versionDatetime)
+        private bool versionAllJobs(string versionDatetime)
         {
             string jobName;
             // The list includes the blank placeholder row (job_order 1). Its empty name matches no
@@ -863,22 +863,26 @@ namespace JobVersioning
             foreach (DataRow newRow in allJobs.Rows)
             {
                 jobName = newRow["wjc_name"].ToString().Trim();
-                this.versionJob(versionDatetime, jobName);
+                if (!this.versionJob(versionDatetime, jobName))
+                {
+                    return false;
+                }
             }
+            return true;
         }
         
-        private void newJobFromVersion(string versionNo, string newJobName)
+        private bool newJobFromVersion(string versionNo, string newJobName)
         {
             // Retrieve the version with the rows from each table of job structure
             // Insert the new job into the ws_wrk_job_ctrl table
             string newJobKey = this.getNewJobKey();
             // The order is fixed. The job row gets the new key first, tasks are copied under that
             // key, then dependencies look those new tasks up by name and order. Job dependencies
-            // come last.
-            this.insertJobRow(versionNo, newJobName, newJobKey);
-            this.insertTaskRows(versionNo, newJobName, newJobKey);
-            this.insertDepRows(versionNo, newJobName, newJobKey);
-            this.insertJobDepRows(versionNo, newJobName, newJobKey);
+            // come last. A failed statement stops the ones after it.
+            return this.insertJobRow(versionNo, newJobName, newJobKey)
+                && this.insertTaskRows(versionNo, newJobName, newJobKey)
+                && this.insertDepRows(versionNo, newJobName, newJobKey)
+                && this.insertJobDepRows(versionNo, newJobName, newJobKey);
         }
 
         private void reportResults()
@@ -917,22 +921,28 @@ namespace JobVersioning
             // versioned in one click shares the same creation date.
             string versionDatetime = this.getDatetime();
             string messageText = "";
+            bool completed = true;
 
             if (this.actionType == "Version All Jobs")
             {
-                this.versionAllJobs(versionDatetime);
+                completed = this.versionAllJobs(versionDatetime);
                 messageText = "All Jobs have been versioned.";
             }
             else if (this.actionType == "Version Job")
             {
-                this.versionJob(versionDatetime, this.jobName);
+                completed = this.versionJob(versionDatetime, this.jobName);
                 messageText = "The job \"" + jobName + "\" has been versioned.";
             }
             else if (this.actionType == "New Job From Version")
             {
                 this.newJob = this.newJobName.Text;
-                this.newJobFromVersion(this.selectedVersionNo, this.newJob);
+                completed = this.newJobFromVersion(this.selectedVersionNo, this.newJob);
                 messageText = "The job \"" + this.jobDisplayName + "\" has been recreated as \"" + this.newJob + "\".";
+            }
+            // A failed statement has already shown its error and posted the exit.
+            if (!completed)
+            {
+                return;
             }
             MessageBox.Show(messageText);
             this.log.LogWrite(this.logFileName, messageText, false);

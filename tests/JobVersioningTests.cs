@@ -132,6 +132,20 @@ namespace JobVersioning.Tests
         }
 
         [Fact]
+        public void VersionJobThatTheRepositoryRejectsStopsWithoutSuccess()
+        {
+            Open();
+            Select("actionsComboBox", "Version Job");
+            Select("jobNameComboBox", "Load_Sales");
+            // Longer than ov_version_description holds.
+            Find<TextBox>("newJobName").Text = new string('d', 300);
+            ClickAndClose("okButton");
+
+            Assert.Equal("0", Values("SELECT COUNT(*) FROM wfs_wrk_job_ctrl_v"));
+            Assert.False(File.Exists(Path.Combine(LogFolder, "JobVersioning-7.log")));
+        }
+
+        [Fact]
         public void VersionAllJobsVersionsEachJobUnderItsOwnNumberAtOneTime()
         {
             Open();
