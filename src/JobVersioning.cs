@@ -465,12 +465,12 @@ namespace JobVersioning
             // The key is claimed by inserting a row stamped with the current server time and then
             // reading back the sequence value stored for that same stamp. Style 120 gives
             // 'yyyy-mm-dd hh:mi:ss', so the stamp only resolves to the second. If several rows
-            // share one stamp, the first row returned is used.
+            // share one stamp, the highest value, the one inserted last, is used.
             textRow = "INSERT INTO ws_wrk_sequence ( ws_date ) VALUES ( '" + seqDate + "' )";
             this.runDmlSql(textRow, this.metaOdbc, "getNewJobKey");
 
             string jobKey = "";
-            textRow = "SELECT ws_sequence AS job_key FROM ws_wrk_sequence WHERE ws_date = '" + seqDate + "'";
+            textRow = "SELECT MAX(ws_sequence) AS job_key FROM ws_wrk_sequence WHERE ws_date = '" + seqDate + "'";
             DataTable rsTable1 = this.runSelect(textRow, this.metaOdbc, "getNewJobKey");
             if (rsTable1.Rows.Count > 0)
             {
