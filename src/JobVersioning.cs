@@ -786,7 +786,13 @@ namespace JobVersioning
             // The resource name is the assembly name, a dot, and the file name.
             Stream myStream = myAssembly.GetManifestResourceStream(this.thisAssemblyName + "." + pictureFile);
             Bitmap myPicture = new Bitmap(myStream);
+            // The image shown before is released once it is replaced.
+            Image oldPicture = tableNameStatus.Image;
             tableNameStatus.Image = myPicture;
+            if (oldPicture != null)
+            {
+                oldPicture.Dispose();
+            }
             tableNameStatus.Height = myPicture.Height;
             tableNameStatus.Width = myPicture.Width;
             // Only the error image keeps a tooltip shown; any other image removes it.
