@@ -275,8 +275,7 @@ namespace JobVersioning
                 "                             AND wjc_version_no = ov_version_no\r\n" +
                 "                             WHERE ov_obj_type_key = 50\r\n                ";
 
-            DataTable resultComboBox = this.runSelect(selectComboBox, this.metaOdbc, "getAllDropDowns");
-            return resultComboBox;
+            return this.runSelect(selectComboBox, this.metaOdbc, "getAllDropDowns");
         }
 
         private DataTable getActions()
@@ -293,8 +292,7 @@ namespace JobVersioning
                 "                             SELECT '', 0\r\n" +
                 "                             ORDER BY 2\r\n                ";
 
-            DataTable resultActions = this.runSelect(selectActions, this.metaOdbc, "getActions");
-            return resultActions;
+            return this.runSelect(selectActions, this.metaOdbc, "getActions");
         }
 
         private DataTable getJobs(string actionType)
@@ -319,8 +317,7 @@ namespace JobVersioning
                 "                             SELECT 0, '', '', '', 1\r\n" +
                 "                             ORDER BY 5, 4 DESC, 2\r\n                ";
 
-            DataTable resultActions = this.runSelect(selectJobs, this.metaOdbc, "getJobs");
-            return resultActions;
+            return this.runSelect(selectJobs, this.metaOdbc, "getJobs");
         }
 
         private string getDatetime()
