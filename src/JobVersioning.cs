@@ -207,16 +207,12 @@ namespace JobVersioning
 
         public bool createMissingDirectory(string directoryName)
         {
-            bool createFolderStatus = false;
-
-            bool folderCheck = Directory.Exists(directoryName);
-            if (folderCheck == false)
+            if (!Directory.Exists(directoryName))
             {
                 Directory.CreateDirectory(directoryName);
             }
 
-            createFolderStatus = Directory.Exists(directoryName);
-            return createFolderStatus;
+            return Directory.Exists(directoryName);
         }
 
         #endregion Assembly Utilities
