@@ -714,8 +714,8 @@ namespace JobVersioning
             if (actionsComboBox.SelectedItem != null)
             {
                 okButton.Enabled = false;
-                DataRow rowView = ((DataRowView)actionsComboBox.SelectedItem).Row;
-                this.actionType = rowView["action_name"].ToString().Trim();
+                DataRow selectedRow = ((DataRowView)actionsComboBox.SelectedItem).Row;
+                this.actionType = selectedRow["action_name"].ToString().Trim();
 
                 if (actionType == "Version Job" || actionType == "New Job From Version")
                 {
@@ -746,9 +746,9 @@ namespace JobVersioning
         {
             if (jobNameComboBox.SelectedItem != null)
             {
-                DataRow rowView = ((DataRowView)jobNameComboBox.SelectedItem).Row;
-                this.jobDisplayName = rowView["job_name"].ToString().Trim();
-                this.jobName = rowView["wjc_name"].ToString().Trim();
+                DataRow selectedRow = ((DataRowView)jobNameComboBox.SelectedItem).Row;
+                this.jobDisplayName = selectedRow["job_name"].ToString().Trim();
+                this.jobName = selectedRow["wjc_name"].ToString().Trim();
 
                 if (!String.IsNullOrWhiteSpace(this.jobName))
                 {
@@ -765,7 +765,7 @@ namespace JobVersioning
                         okButton.Enabled = false;
                         // The version number is kept for okButton_Click, which rebuilds the job
                         // from it.
-                        selectedVersionNo = rowView["wjc_version_no"].ToString().Trim();
+                        selectedVersionNo = selectedRow["wjc_version_no"].ToString().Trim();
                         // Setting the suggested name raises TextChanged. That handler checks the
                         // name against the repository and may enable OK.
                         newJobName.Text = this.jobName + "_new";
@@ -859,9 +859,9 @@ namespace JobVersioning
             DataTable allJobs = this.getJobs("Version Job");
 
             // Loop through the job list and version the jobs
-            foreach (DataRow newRow in allJobs.Rows)
+            foreach (DataRow jobRow in allJobs.Rows)
             {
-                jobName = newRow["wjc_name"].ToString().Trim();
+                jobName = jobRow["wjc_name"].ToString().Trim();
                 if (!this.versionJob(versionDatetime, jobName))
                 {
                     return false;
