@@ -464,10 +464,10 @@ namespace JobVersioning
 
             string jobKey = "";
             textRow = "SELECT MAX(ws_sequence) AS job_key FROM ws_wrk_sequence WHERE ws_date = '" + seqDate + "'";
-            DataTable rsTable1 = this.runSelect(textRow, this.metaOdbc, "getNewJobKey");
-            if (rsTable1.Rows.Count > 0)
+            DataTable rsJobKey = this.runSelect(textRow, this.metaOdbc, "getNewJobKey");
+            if (rsJobKey.Rows.Count > 0)
             {
-                jobKey = rsTable1.Rows[0]["job_key"].ToString();
+                jobKey = rsJobKey.Rows[0]["job_key"].ToString();
             }
 
             return jobKey;
@@ -660,13 +660,13 @@ namespace JobVersioning
 
         private int dropDownWidth(ComboBox myCombo)
         {
-            Int32 maxWidth = 0, temp = 0;
+            Int32 maxWidth = 0, itemWidth = 0;
             foreach (var obj in myCombo.Items)
             {
-                temp = TextRenderer.MeasureText(myCombo.GetItemText(obj), myCombo.Font).Width;
-                if (temp > maxWidth)
+                itemWidth = TextRenderer.MeasureText(myCombo.GetItemText(obj), myCombo.Font).Width;
+                if (itemWidth > maxWidth)
                 {
-                    maxWidth = temp;
+                    maxWidth = itemWidth;
                 }
             }
             // The scroll bar width is added so the longest entry is not hidden behind it when the
