@@ -60,7 +60,7 @@ namespace JobVersioning
             string pwdEncStatus = this.getPasswordStatus();
             if (pwdEncStatus == "Y")
             {
-                metaPassWord = this.getTargetPassword();
+                metaPassWord = this.getMetaPassword();
                 this.metaOdbc = this.getMetaOdbc(metaOdbcDsn, metaUserName, metaPassWord);
             }
 
@@ -237,7 +237,7 @@ namespace JobVersioning
             return pwdEncStatus;
         }
 
-        private string getTargetPassword()
+        private string getMetaPassword()
         {
             string metadataPassword = "";
             using (passwordPrompt passwordResult = new passwordPrompt())
